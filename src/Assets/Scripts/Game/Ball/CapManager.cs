@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CapManager : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

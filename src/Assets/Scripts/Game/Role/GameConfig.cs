@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class GameConfig : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
