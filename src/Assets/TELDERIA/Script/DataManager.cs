@@ -366,7 +366,7 @@ public class DataManager : MonoBehaviour
 		return info ;
 	}
 	
-	public void SetTaskData( TaskType _type , int _TaskNumber )
+	public void SetTaskData( TaskType _type , int _TaskNumber = 1 )
 	{
 		var type = 0;
 		switch(_type)

@@ -96,7 +96,7 @@ public class GameManager : MonoBehaviour
     [System.NonSerialized]
     public bool AttrUpgradeIsGuide = false;
 
-    private GameStatType CurrectGameStatType = GameStatType.Null;
+    private GameStatType CurrectGameStatType = GameStatType.NONE;
     /// <summary>
     /// 获得当前阶段的状态
     /// </summary>

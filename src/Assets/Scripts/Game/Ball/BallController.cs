@@ -212,7 +212,7 @@ public class BallController : MonoBehaviour
             {
                 LastRoleBase.SetRoleWinRunFun();
                 CameraManager.getMe().setFollowSprite3D(LastRoleBase.gameObject);
-                if (LastRoleBase.RoleType == RoleConfigType.E_Player)
+                if (LastRoleBase.RoleType == AiRoleType.Player)
                 {
                     DataManager.getMe().SetTaskData(TaskType.完成n个进球);
                 }

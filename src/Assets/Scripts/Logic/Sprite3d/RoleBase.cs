@@ -834,7 +834,7 @@ public class RoleBase : MonoBehaviour
             }
             RoleBase tempRoleBase = proprietor.GetComponent<RoleBase>();
 
-            if (tempRoleBase.RoleType == AiRoleType.MoveThreePoint || tempRoleBase.RoleType == AiRoleType.Goalkeeper)
+            if (tempRoleBase.RoleType == AiRoleType.Player || tempRoleBase.RoleType == AiRoleType.Goalkeeper)
             {
                 continue;
             }
@@ -910,7 +910,7 @@ public class RoleBase : MonoBehaviour
         transform.LookAt(newPoint, new Vector3(0f, 1f, 0f));
 
         SoundManager.getMe().PlayTackle();
-        if (RoleType == AiRoleType.MoveThreePoint)
+        if (RoleType == AiRoleType.Player)
         {
             SoundManager.getMe().shock();
         }
@@ -965,7 +965,7 @@ public class RoleBase : MonoBehaviour
                         otherDir = GetMoveDir(rolePoint, proprietorPoint);
                         Temp.StartHitFlyFun(otherDir);
 
-                        if (RoleType == AiRoleType.MoveThreePoint)
+                        if (RoleType == AiRoleType.Player)
                         {
                             DataManager.getMe().SetTaskData(TaskType.完成n铲球, 1);
                         }

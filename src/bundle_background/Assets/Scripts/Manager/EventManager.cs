@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void EventDele(object objInfo);
-
 //简单事件系统处理 
-public class EventManager
+public partial class EventManager
 {
 
     public static Dictionary<int, EventDele> GameDic = new Dictionary<int, EventDele>();
