@@ -19,6 +19,7 @@ static class Program
     static void Main()
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        if (int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
         Scenes.Register();
         Engine.Build(Prefabs.Register);
         SceneManager.LoadScene(Scenes.Loading);

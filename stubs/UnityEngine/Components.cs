@@ -118,7 +118,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var point = b.Closest(a.worldCenter);
+                        var point = a is SphereCollider ? b.Closest(a.worldCenter) : a.Closest(b.worldCenter);
                         Engine.SendToObject(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject, contacts = new[] { new ContactPoint { point = point } } });
                         Engine.SendToObject(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject, contacts = new[] { new ContactPoint { point = point } } });
                     }
