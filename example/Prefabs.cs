@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-static class Prefabs
+public static class Prefabs
 {
     public static GameObject Make(string name, Transform parent, Vector3 localPosition = default)
     {
@@ -44,7 +44,7 @@ static class Prefabs
         }
     }
 
-    static GameObject Role()
+    public static GameObject Role()
     {
         var role = Make("role", null);
         var animator = role.AddComponent<Animator>();
@@ -84,7 +84,7 @@ static class Prefabs
         return role;
     }
 
-    static GameObject Ball()
+    public static GameObject Ball()
     {
         var ball = Make("Ball", null);
         ball.AddComponent<SphereCollider>().radius = 0.3f;

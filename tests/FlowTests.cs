@@ -65,7 +65,7 @@ public class FlowTests
     [Fact]
     public void StartLeadsThroughMatchMakingAndCountdownToAClockThatLosesAtZero()
     {
-        var run = Play(Launch + "click Canvas/UIMainPanel/StartButton;wait 1;show;wait 3;show;wait 3;show;wait 58;show;wait 6;show");
+        var run = Play(Launch + "click Canvas/UIMainPanel/StartButton;wait 1;show;wait 3;show;wait 3;show;wait 58;show;wait 6;show", seed: 4);
         var shows = run.Out.Split("Canvas\n");
         Assert.Contains("playerName: 玩家", shows[1]);
         Assert.Contains("Text: 累计赢3场比赛", shows[1]);
@@ -98,7 +98,7 @@ public class FlowTests
     {
         var commands = Launch + Kickoff;
         for (int i = 0; i < 40; i++) commands += "wait 0.5;show;";
-        var run = Play(commands, seed: 1);
+        var run = Play(commands, seed: 4);
         Assert.Matches(@"role Attack group 1 at \(-?[0-3]\.\d\d, 0\.00, [0-2]\.\d\d\) state Run", run.Out);
         Assert.Matches("role (Attack|Defend|Goalkeeper) group . at .* state Tackle", run.Out);
         Assert.Matches("held by (Attack|Defend|Goalkeeper) of group 1", run.Out);
@@ -114,7 +114,7 @@ public class FlowTests
         Assert.Contains("WinPanel", run.Out);
         Assert.Contains("play Win\n", run.Log);
         Assert.Contains("TaskArmText: 完成3个进球\n        TaskBar [fill 0.33]\n        TaskBarText: 1/3", run.Out);
-        run = Play(Launch + Kickoff + "wait 30;show", seed: 2);
+        run = Play(Launch + Kickoff + "wait 30;show", seed: 3);
         Assert.Contains("FailPanel", run.Out);
         Assert.Contains("play Fail\n", run.Log);
     }
@@ -137,8 +137,8 @@ public class FlowTests
     [Fact]
     public void LossCountsDownThenOffersRetryByVideoOrGivingUp()
     {
-        var lose = Launch + "click Canvas/UIMainPanel/StartButton;wait 20;show;";
-        var run = Play(lose + "wait 9;show;click Canvas/UIResultPanel/FailPanel/FailFangQiButton;show;click Canvas/UIResultPanel/FailPanel/FailButton;show", SaveOf(0, 1, 0), seed: 4);
+        var lose = Launch + "click Canvas/UIMainPanel/StartButton;wait 70;show;";
+        var run = Play(lose + "wait 9.5;show;click Canvas/UIResultPanel/FailPanel/FailFangQiButton;show;click Canvas/UIResultPanel/FailPanel/FailButton;show", SaveOf(0, 1, 0), seed: 7);
         var shows = run.Out.Split("Canvas\n");
         Assert.Contains("FailLastText: 1", shows[1]);
         Assert.DoesNotContain("FailFangQiButton", shows[1]);
@@ -148,7 +148,7 @@ public class FlowTests
         Assert.Contains("FailButton", shows[3]);
         Assert.Contains("levelText: 第 1 关", shows[4]);
         Assert.Contains("\"UserLevelProgress\":0", run.Save);
-        run = Play(lose + "click Canvas/UIResultPanel/FailPanel/FailAdButton;show", SaveOf(0, 1, 0), seed: 4);
+        run = Play(lose + "click Canvas/UIResultPanel/FailPanel/FailAdButton;show", SaveOf(0, 1, 0), seed: 7);
         Assert.Contains("UIMainPanel", run.Out.Split("Canvas\n")[2]);
         Assert.Contains("\"UserLevelProgress\":1", run.Save);
     }

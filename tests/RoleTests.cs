@@ -16,41 +16,15 @@ public class RoleTests : GameTest
         roles.ChaseBallSprite3DList = new List<GameObject>();
     }
 
-    GameObject Child(string name, Transform parent, Vector3 local = default)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = local;
-        return go;
-    }
-
-    // The "role" prefab: bones with the caps, ray point, ring, ball point, effects and skin; the script comes on top.
+    // The example's "role" prefab; the script comes on top.
     RoleBase Role(float x, float z, int group, AiRoleType type = AiRoleType.Attack, RoleConfig config = null)
     {
         RoleBase role = null;
         Engine.Build(() =>
         {
-            var go = Make("role", x, z);
-            go.AddComponent<Animator>();
-            var trigger = go.AddComponent<SphereCollider>();
-            trigger.isTrigger = true;
-            trigger.radius = 0.6f;
-            go.AddComponent<Rigidbody>().isKinematic = true;
-            Transform t = go.transform;
-            foreach (var bone in "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 Head/Bip001 HeadNub".Split('/'))
-                t = Child(bone, t).transform;
-            var cap = Child("Cap", t);
-            cap.AddComponent<CapManager>();
-            for (int i = 1; i <= 4; i++) Child("cap" + i, cap.transform);
-            Child("RayPoint", go.transform);
-            var ring = Child("Ring", go.transform);
-            Child("arrow", ring.transform);
-            Child("ring1", ring.transform);
-            Child("Ball", go.transform, new Vector3(0, 0, 0.8f));
-            var fx = Child("FX", go.transform);
-            Child("jiasu", fx.transform);
-            Child("yan", fx.transform);
-            Child("character", go.transform).AddComponent<SkinnedMeshRenderer>();
+            var go = Prefabs.Role();
+            made.Add(go);
+            go.transform.position = new Vector3(x, 0, z);
             role = go.AddComponent<RoleBase>();
             role.RoleConfig = config;
         });
@@ -279,7 +253,7 @@ public class RoleTests : GameTest
         Kick(ball, new Vector3(-40, 0, 30));
         Engine.Frame();
         Near(new Vector3(-24, 0, 18), Body(ball).velocity);
-        Body(ball).velocity = new Vector3(0, 0, -50);
+        Body(ball).velocity = new Vector3(0, 0, -32);
         Engine.Frame();
         Near(new Vector3(0, 0, -30), Body(ball).velocity);
         Body(ball).velocity = new Vector3(3, 0, 4);

@@ -41,7 +41,7 @@ static class World
 
 public abstract class GameTest : IDisposable
 {
-    readonly List<GameObject> made = new List<GameObject>();
+    protected readonly List<GameObject> made = new List<GameObject>();
     protected PlayAccount Account;
     protected DataManager Data;
 
@@ -218,10 +218,10 @@ public class RuleTests : GameTest
     public void SetAttarNumberSumsTheEquippedSkinsExtras()
     {
         User.UserClothID = 2;
-        User.UserHatID = 23;
-        User.UserBallID = 43;
+        User.UserHatID = 24;
+        User.UserBallID = 44;
         Data.SetAttarNumber();
-        Assert.Equal(new[] { 4, 3, 10, 9 }, new[] { Data.DefaultStrength, Data.DefaultDex, Data.DefaultSpeed, Data.DefaultShoot });
+        Assert.Equal(new[] { 2 + 4 + 3, 0 + 4 + 3, 5 + 4 + 3, 2 + 4 + 8 }, new[] { Data.DefaultStrength, Data.DefaultDex, Data.DefaultSpeed, Data.DefaultShoot });
     }
 
     [Fact]

@@ -175,7 +175,7 @@ namespace UnityEngine
                 Transform next = null;
                 foreach (var child in current.children)
                     if (child.gameObject.name == part) { next = child; break; }
-                if (next == null) return null;
+                if (next is null) return null;
                 current = next;
             }
             return current;

@@ -80,7 +80,7 @@ public class RoleManager : MonoBehaviour
                 {
                     int _CurNPC_Cloth = UnityEngine.Random.Range(0, count_);
                     CurNPC_Cloth = CurClothSkinData[_CurNPC_Cloth].skinid;
-                } while (PlayerHat == CurNPC_Cloth);//与玩家当前装扮相同时重新随机
+                } while (equip_themes.UserClothID == CurNPC_Cloth);//与玩家当前装扮相同时重新随机
                 CurNPC_hat = UnityEngine.Random.Range(1, 9);
             }
             return CurNPC_Cloth;
