@@ -39,7 +39,7 @@ namespace UnityEngine
         {
             foreach (var root in Engine.roots.ToArray())
             {
-                var found = root.Find<T>(false);
+                var found = root.GetComponentInChildren<T>();
                 if (found != null) return found;
             }
             return null;
@@ -80,7 +80,7 @@ namespace UnityEngine
             bool was = activeInHierarchy;
             active = value;
             if (!was && activeInHierarchy) Engine.Awaken(this);
-            if (was && !activeInHierarchy) Engine.StopCoroutinesIn(this);
+            if (was && !activeInHierarchy) Engine.StopInactiveCoroutines();
         }
 
         public T AddComponent<T>() where T : Component
@@ -102,16 +102,14 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t) return t;
             return default;
         }
-        public T GetComponentInChildren<T>() => Find<T>(true);
-
         // Depth-first search of active objects, this one first.
-        internal T Find<T>(bool self)
+        public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default;
             foreach (var c in components) if (c is T t) return t;
             foreach (var child in transform.children)
             {
-                var found = child.gameObject.Find<T>(true);
+                var found = child.gameObject.GetComponentInChildren<T>();
                 if (found != null) return found;
             }
             return default;
