@@ -172,6 +172,7 @@ public class RuleTests : GameTest
         Data.UpdateTaskData(0, -100);
         Assert.Equal(0, tasks[0].TaskNumber);
         Data.UpdateTaskData(4, 0, 1);
+        Data.UpdateTaskData(4, 0);
         Assert.Equal(1, tasks[2].TaskReceive);
         Data.UpdateTaskData(3, 1);
 

@@ -302,7 +302,8 @@ public class DataManager : MonoBehaviour
 				if(num >= arm)
 					num = arm;
 				tinfo.TaskNumber = num ;
-				tinfo.TaskReceive = _TaskReceive ;
+				if( _TaskReceive != 0 )
+					tinfo.TaskReceive = _TaskReceive ;
 				b = true;
 				break ;
 			}
