@@ -114,9 +114,12 @@ public class FlowTests
         Assert.Contains("WinPanel", run.Out);
         Assert.Contains("play Win\n", run.Log);
         Assert.Contains("TaskArmText: 完成3个进球\n        TaskBar [fill 0.33]\n        TaskBarText: 1/3", run.Out);
-        run = Play(Launch + Kickoff + "wait 30;show", seed: 3);
+        run = Play(Launch + Kickoff + "wait 30;show;wait 10;click Canvas/UIResultPanel/FailPanel/FailFangQiButton;" +
+            "click Canvas/UIResultPanel/FailPanel/FailButton;" + Kickoff + "wait 0.2;show", seed: 3);
         Assert.Contains("FailPanel", run.Out);
         Assert.Contains("play Fail\n", run.Log);
+        // the next match kicks off with the ball at rest on the spot
+        Assert.Matches(@"ball \(-?0\.[0-4]\d, 0\.30, -?0\.[0-4]\d\)", run.Out.Split("Canvas\n")[2]);
     }
 
     [Fact]

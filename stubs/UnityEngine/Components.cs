@@ -10,7 +10,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic;
+        bool kinematic;
+        // A body made kinematic loses its velocity, as in Unity.
+        public bool isKinematic { get { return kinematic; } set { kinematic = value; if (value) velocity = Vector3.zero; } }
     }
 
     public class Collider : Component
