@@ -16,6 +16,8 @@ public class FlowTests
     // pitch and shoots into B.
     const string Skip = "click Canvas/UIShiYongPanel/Button;";
     const string Score = "touch 360 640;drag 440 700;wait 1.2;drag 360 900;wait 1;release;wait 5;";
+    const string Continue = "click Canvas/UIResultPanel/WinPanel/WinButton;";
+    const string Win = Kickoff + Score + "wait 3;click Canvas/UIResultPanel/RankBox/CloseButton;" + Continue;
 
     class Run
     {
@@ -23,8 +25,8 @@ public class FlowTests
         public int Count(string s) => Regex.Matches(Out, Regex.Escape(s)).Count;
     }
 
-    static string SaveOf(int level, int progress, int gold, string more = "") =>
-        "{\"ZQUserBaseInfo\":\"{\\\"UserName\\\":\\\"玩家\\\",\\\"UserID\\\":\\\"0\\\",\\\"UserScore\\\":0,\\\"UserLevel\\\":" + level +
+    static string SaveOf(int level, int progress, int gold, string more = "", int score = 0) =>
+        "{\"ZQUserBaseInfo\":\"{\\\"UserName\\\":\\\"玩家\\\",\\\"UserID\\\":\\\"0\\\",\\\"UserScore\\\":" + score + ",\\\"UserLevel\\\":" + level +
         ",\\\"UserLevelProgress\\\":" + progress + ",\\\"UserGold\\\":" + gold +
         ",\\\"UserClothID\\\":0,\\\"UserHatID\\\":21,\\\"UserBallID\\\":41}\"" + more + "}";
 
@@ -65,7 +67,7 @@ public class FlowTests
     [Fact]
     public void StartLeadsThroughMatchMakingAndCountdownToAClockThatLosesAtZero()
     {
-        var run = Play(Launch + "click Canvas/UIMainPanel/StartButton;wait 1;show;wait 3;show;wait 3;show;wait 58;show;wait 6;show", seed: 4);
+        var run = Play(Launch + "click Canvas/UIMainPanel/StartButton;wait 1;show;wait 3;show;wait 3;show;wait 58;show;wait 6;show", seed: 8);
         var shows = run.Out.Split("Canvas\n");
         Assert.Contains("playerName: 玩家", shows[1]);
         Assert.Contains("Text: 累计赢3场比赛", shows[1]);
@@ -115,7 +117,7 @@ public class FlowTests
         Assert.Contains("play Win\n", run.Log);
         Assert.Contains("TaskArmText: 完成3个进球\n        TaskBar [fill 0.33]\n        TaskBarText: 1/3", run.Out);
         run = Play(Launch + Kickoff + "wait 30;show;wait 10;click Canvas/UIResultPanel/FailPanel/FailFangQiButton;" +
-            "click Canvas/UIResultPanel/FailPanel/FailButton;" + Kickoff + "wait 0.2;show", seed: 3);
+            "click Canvas/UIResultPanel/FailPanel/FailButton;" + Kickoff + "wait 0.2;show", seed: 9);
         Assert.Contains("FailPanel", run.Out);
         Assert.Contains("play Fail\n", run.Log);
         // the next match kicks off with the ball at rest on the spot
@@ -133,8 +135,13 @@ public class FlowTests
         Assert.Contains("name: 玩家\n            score: 3", shows[1]);
         Assert.Contains("WinRewardText: 300", shows[2]);
         Assert.DoesNotContain("WinAdButton", shows[2]);
-        Assert.Contains("levelText: 第 1 关\n    MoneyText: 400", shows[3]);
-        Assert.Contains("\"UserScore\":3,\"UserLevel\":0,\"UserLevelProgress\":1,\"UserGold\":400", run.Save);
+        Assert.Contains("levelText: 第 1 关\n    MoneyText: 300", shows[3]);
+        Assert.Contains("\"UserScore\":3,\"UserLevel\":0,\"UserLevelProgress\":1,\"UserGold\":300", run.Save);
+        // From 27 the second win (33) passes into the top ten and pays its coins; the third (36), in the next
+        // group's table and still below its top ten, pays none.
+        run = Play(Launch + Win + Win + "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;" + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
+        Assert.Contains("name: 玩家\n            score: 36", run.Out);
+        Assert.Single(Regex.Matches(run.Log, "play GetGoldCoins"));
     }
 
     [Fact]
@@ -231,6 +238,11 @@ public class FlowTests
         Assert.Contains("Row11\n        Other\n          Text: 升级区", table);
         Assert.Contains("Row22\n        Info\n          Selected\n          number: 21\n          name: 玩家\n          score: 0", table);
         Assert.Contains("UIMainPanel", run.Out.Split("Canvas\n")[2]);
+        // Continued before the bar is full, the win to 33 keeps last group's table: the player is in its top ten
+        // and the row under them, above the promotion line, is number 11, here and in the next win's rank box.
+        run = Play(Launch + Win + Kickoff + Score + Continue + "click Canvas/UIMainPanel/LianSaiButton;show;click Canvas/UILianSaiPanel/BackButton;" +
+            "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;" + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
+        Assert.Equal(2, Regex.Matches(run.Out, @"Row11\n\s+Info\n\s+number: 11\n\s+name: 黑豹队").Count);
     }
 
     [Fact]
@@ -332,7 +344,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void AdBridgesRewardAtOnceOffAndroid()
+    public void AdBridgesRewardAtOnceOffTheirOwnPlatform()
     {
         bool? rewarded = null;
         UnityToIOS.InstallAdCenter();

@@ -79,6 +79,18 @@ public class RoleTests : GameTest
     }
 
     [Fact]
+    public void ANewMatchCountsItsOwnPlayerAmongTheBallChasers()
+    {
+        roles.PlayerSprite3D = Make("last match's player");
+        var map = Make("Map");
+        foreach (var name in new[] { "AGoal", "BGoal", "Ball", "A3", "A3" }) Make(name).transform.SetParent(map.transform);
+        for (int i = 3; i < 5; i++) Make("Camera").transform.SetParent(map.transform.GetChild(i));
+        roles.CreateSprite3D(map);
+        made.AddRange(new[] { roles.PlayerSprite3D, roles.BallSprite3D, roles.TeammateSprite3D[0] });
+        Assert.Contains(roles.PlayerSprite3D, roles.ChaseBallSprite3DList);
+    }
+
+    [Fact]
     public void CollisionAngleDecidesWhomAFastRunnerKnocksDown()
     {
         var runner = Role(0, 0, 0);

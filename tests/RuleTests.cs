@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Loads once per process: a temp PlayerPrefs file, blank art and prefabs, the config tables, a camera and GameInPanel.
+// Loads once per process: a temp PlayerPrefs file, the example's blank art and prefabs, the config tables, a camera and GameInPanel.
 static class World
 {
     static World()
@@ -18,12 +18,8 @@ static class World
         AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(prefs);
         Engine.Build(() =>
         {
-            foreach (var clip in new[] { "MainBG", "GameInBG", "Shoot", "Tackle1", "Tackle2", "Win", "Fail", "StartGame", "button",
-                "TackleUp", "TackleDown", "GrabBall", "WinAdvance", "AttrUpgrade", "TabSwitch", "ChangeEquipment", "PurchaseItems",
-                "GetGoldCoins", "Countdown_1" })
-                Engine.AddResource("sound", new AudioClip(clip));
-            foreach (var name in new[] { "caidai", "jinqiu", "Coin" }) Engine.AddResource("Prefabs", new GameObject(name));
-            foreach (var id in new[] { "0", "1", "2", "3" }) Engine.AddResource("Material/RoleSprite", new Material(id));
+            Prefabs.Register();
+            Engine.AddResource("Prefabs", new GameObject("Coin"));
             var camera = new GameObject("Camera");
             camera.transform.position = new Vector3(0, 10, -10);
             camera.AddComponent<Camera>();

@@ -144,7 +144,7 @@ public class UILianSaiPanel : MonoBehaviour
             {
                 Selected.gameObject.SetActive(false);
             }
-            if (index < 10)
+            if (index <= 10)
             {
                 index_.text = (index + 1) + "";
             }

@@ -152,7 +152,6 @@ public class RoleManager : MonoBehaviour
         int UserClothID = equip_themes.UserClothID;
         int UserHatID = equip_themes.UserHatID;
         CreateBallSprite3D(map, equip_themes);
-        ChaseBallSprite3DList.Add(PlayerSprite3D);
         for (int i = 0; i < map.transform.childCount; i++)
         {
             GameObject role = map.transform.GetChild(i).gameObject;
@@ -226,6 +225,7 @@ public class RoleManager : MonoBehaviour
                 OpponentIndex++;
             }
         }
+        ChaseBallSprite3DList.Add(PlayerSprite3D);
     }
 
     public void CreatePlayerSprite3D(GameObject point, UserBaseInfo equip_themes, bool bo = true)
@@ -286,7 +286,7 @@ public class RoleManager : MonoBehaviour
     }
     public void CreateBallSprite3D(GameObject map, UserBaseInfo equip_themes, bool bo = true)
     {
-        int BallId = ConfigManager.getMe().GetSkinIconID(equip_themes.UserBallID);
+        int BallId = equip_themes.UserBallID;
         GameObject role = map.transform.Find("Ball").gameObject;
         BallSprite3D = PoolManager.GetPrefrabs("Ball");
         Vector3 vec = role.transform.position;

@@ -134,7 +134,7 @@ public class UIResultPanel : MonoBehaviour
     {
         if (bo)
         {
-            PlayAccount.getMe().GetUserBaseInfo.UserGold += Reward * 3;
+            PlayAccount.getMe().GetUserBaseInfo.UserGold += Reward * 2;//继续按钮再加一份基础奖励
             WinRewardText.text = "" + Reward * 3;
             PlayAccount.getMe().SaveUserBaseInfo();
             this.WinAdButton.gameObject.SetActive(false);
@@ -270,6 +270,7 @@ public class UIResultPanel : MonoBehaviour
 
 
         GetScore = 3;
+        IsUpdateTeam = false;
         Reward = stage.gold;
         WinRewardText.text = ""+Reward;
         int NewScore = data.UserScore + GetScore;
@@ -680,7 +681,7 @@ public class UIResultPanel : MonoBehaviour
                 _NameRect.gameObject.SetActive(false);
             }
 
-            if (index < 10)
+            if (index <= 10)
             { 
                 _NumberText.text = "" + (index + 1);
 

@@ -26,7 +26,7 @@ public class UnityToIOS : MonoBehaviour
     public static void InstallAdCenter()
     {
         Debug.Log("SDK初始化接口");
-        if (Application.platform == RuntimePlatform.Android)
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             Debug.Log("SDK初始化接口  调");
             IOS_installAdCenter();
@@ -39,7 +39,7 @@ public class UnityToIOS : MonoBehaviour
     public static void LoadRewardedAd()
     {
         Debug.Log("加载激励广告");
-        if (Application.platform == RuntimePlatform.Android && IsLoadRewardOk == false)
+        if (Application.platform == RuntimePlatform.IPhonePlayer && IsLoadRewardOk == false)
         {
             Debug.Log("加载激励广告  调");
             IOS_LoadIncentiveAd();
@@ -52,21 +52,21 @@ public class UnityToIOS : MonoBehaviour
     public static void ShowRewardedAd(Action<bool> fun)
     {
         Debug.Log("显示激励广告");
-        if (Application.platform == RuntimePlatform.Android && IsLoadRewardOk)
+        if (Application.platform == RuntimePlatform.IPhonePlayer && IsLoadRewardOk)
         {
             Debug.Log("显示激励广告  调");
             IOS_ShowIncentiveAd();
 
             RewardAdFun = fun;
         }
-        else if(Application.platform != RuntimePlatform.Android)
+        else if(Application.platform != RuntimePlatform.IPhonePlayer)
         {
             if(fun != null)
             {
                 fun(true);
             }
         }
-        else if (Application.platform == RuntimePlatform.Android && IsLoadRewardOk == false)
+        else if (Application.platform == RuntimePlatform.IPhonePlayer && IsLoadRewardOk == false)
         {
             UIWordTip.getMe().SetShowText("视频暂未准备就绪");
             LoadRewardedAd();
