@@ -15,6 +15,7 @@ public class FlowTests
     // With RANDOM_SEED 1 the user's player starts at A3 (-4, -3): it runs to the ball, then up the
     // pitch and shoots into B.
     const string Skip = "click Canvas/UIShiYongPanel/Button;";
+    const string KickoffPastTrial = "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;";
     const string Score = "touch 360 640;drag 440 700;wait 1.2;drag 360 900;wait 1;release;wait 5;";
     const string Continue = "click Canvas/UIResultPanel/WinPanel/WinButton;";
     const string Win = Kickoff + Score + "wait 3;click Canvas/UIResultPanel/RankBox/CloseButton;" + Continue;
@@ -139,7 +140,7 @@ public class FlowTests
         Assert.Contains("\"UserScore\":3,\"UserLevel\":0,\"UserLevelProgress\":1,\"UserGold\":300", run.Save);
         // From 27 the second win (33) passes into the top ten and pays its coins; the third (36), in the next
         // group's table and still below its top ten, pays none.
-        run = Play(Launch + Win + Win + "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;" + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
+        run = Play(Launch + Win + Win + KickoffPastTrial + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
         Assert.Contains("name: 玩家\n            score: 36", run.Out);
         Assert.Single(Regex.Matches(run.Log, "play GetGoldCoins"));
     }
@@ -166,7 +167,7 @@ public class FlowTests
     [Fact]
     public void FullProgressBarOpensTheChestAndRaisesTheStage()
     {
-        var run = Play(Launch + "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;" + Score + "wait 3;show;" +
+        var run = Play(Launch + KickoffPastTrial + Score + "wait 3;show;" +
             "click Canvas/UIChestPanel/UseButton;click Canvas/UIChestPanel/OpenButton;show;click Canvas/UIChestPanel/UseButton;show", SaveOf(0, 3, 0));
         var shows = run.Out.Split("Canvas\n");
         Assert.Contains("UIChestPanel\n    ChestImage\n    SkinIcon\n    Attr", shows[1]);
@@ -241,7 +242,7 @@ public class FlowTests
         // Continued before the bar is full, the win to 33 keeps last group's table: the player is in its top ten
         // and the row under them, above the promotion line, is number 11, here and in the next win's rank box.
         run = Play(Launch + Win + Kickoff + Score + Continue + "click Canvas/UIMainPanel/LianSaiButton;show;click Canvas/UILianSaiPanel/BackButton;" +
-            "click Canvas/UIMainPanel/StartButton;" + Skip + "wait 6.6;" + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
+            KickoffPastTrial + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
         Assert.Equal(2, Regex.Matches(run.Out, @"Row11\n\s+Info\n\s+number: 11\n\s+name: 黑豹队").Count);
     }
 
