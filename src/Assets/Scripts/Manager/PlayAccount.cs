@@ -365,7 +365,7 @@ public class PlayAccount : MonoBehaviour
                 PlayerPrefs.SetString(m_UserTaskTimeKey, curdata);
             }
 
-            return m_CurUserTaskTime == 1 ? true : false;
+            return m_CurUserTaskTime == 1;
         }
     }
 

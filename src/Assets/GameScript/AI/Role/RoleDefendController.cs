@@ -71,7 +71,7 @@ public class RoleDefendController : RoleBase
         float ballMeg = Mathf.Abs(goalPos.z - ballPos.z);
         Vector3 myPos = gameObject.transform.position;
         Vector3 myGoalPos = OpponentGoalSprite3D.transform.position;
-        bool IsPlayeGoalraeg = ((ballPos.x * RunHalfDistance) > 0) ? true : false;
+        bool IsPlayeGoalraeg = (ballPos.x * RunHalfDistance) > 0;
         //计算足球是否靠进禁区
         if (ballMeg < RunDistance && IsPlayeGoalraeg)
         {

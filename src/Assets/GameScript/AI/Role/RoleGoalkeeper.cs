@@ -29,8 +29,8 @@ public class RoleGoalkeeperController : RoleBase
     //游戏里运行
     void Update()
     {
-        if (IsPause != false) return;
-        if (IsCatchBall != false)
+        if (IsPause) return;
+        if (IsCatchBall)
         {
             CatchBallTiming--;
             if (CatchBallTiming< 0)
@@ -43,7 +43,7 @@ public class RoleGoalkeeperController : RoleBase
         JupdeBallIsEnterGoalRamgeNewOne();
         RoleTackleFun();
         HitFlyFun();
-        if (IsCanMove != false)
+        if (IsCanMove)
         {
             StartMove();
         }
@@ -74,7 +74,7 @@ public class RoleGoalkeeperController : RoleBase
         goalPos.y = ballPos.y;
         Vector3 myPos = gameObject.transform.position;
         float ballMeg = Vector3.Distance(ballPos, goalPos);
-        bool IsPlayeGoalraeg =ballController.BallRestrictedArea ==RoleGroup ? true : false;
+        bool IsPlayeGoalraeg =ballController.BallRestrictedArea ==RoleGroup;
 
         //计算足球是否靠进禁区
         if (ballMeg < RunDistance && BallSprite3D == null)
