@@ -164,25 +164,25 @@ public class UIShiYongPanel : MonoBehaviour
     }
     private void UpdateAttr()
     {
-        Text _1 = Attr.transform.Find("strength").GetComponent<Text>();
-        Text _2 = Attr.transform.Find("dex").GetComponent<Text>();
-        Text _3 = Attr.transform.Find("speed").GetComponent<Text>();
-        Text _4 = Attr.transform.Find("shoot").GetComponent<Text>();
+        Text AttrStrength = Attr.transform.Find("strength").GetComponent<Text>();
+        Text AttrDex = Attr.transform.Find("dex").GetComponent<Text>();
+        Text AttrSpeed = Attr.transform.Find("speed").GetComponent<Text>();
+        Text AttrShoot = Attr.transform.Find("shoot").GetComponent<Text>();
 
-        Text _11 = _1.transform.Find("text").GetComponent<Text>();
-        Text _22 = _2.transform.Find("text").GetComponent<Text>();
-        Text _33 = _3.transform.Find("text").GetComponent<Text>();
-        Text _44 = _4.transform.Find("text").GetComponent<Text>();
+        Text StrengthAdd = AttrStrength.transform.Find("text").GetComponent<Text>();
+        Text DexAdd = AttrDex.transform.Find("text").GetComponent<Text>();
+        Text SpeedAdd = AttrSpeed.transform.Find("text").GetComponent<Text>();
+        Text ShootAdd = AttrShoot.transform.Find("text").GetComponent<Text>();
 
-        _1.text = "力量累加:";
-        _2.text = "敏捷累加:";
-        _3.text = "速度累加:";
-        _4.text = "射门累加:";
+        AttrStrength.text = "力量累加:";
+        AttrDex.text = "敏捷累加:";
+        AttrSpeed.text = "速度累加:";
+        AttrShoot.text = "射门累加:";
 
-        _11.text = "↑ " + ShiYongStrength+"%";
-        _22.text = "↑ " + ShiYongDex + "%"; ;
-        _33.text = "↑ " + ShiYongSpeed + "%"; ;
-        _44.text = "↑ " + ShiYongShoot + "%"; ;
+        StrengthAdd.text = "↑ " + ShiYongStrength+"%";
+        DexAdd.text = "↑ " + ShiYongDex + "%";
+        SpeedAdd.text = "↑ " + ShiYongSpeed + "%";
+        ShootAdd.text = "↑ " + ShiYongShoot + "%";
     }
 
 
