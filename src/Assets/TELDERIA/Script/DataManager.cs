@@ -56,7 +56,6 @@ public class DataManager : MonoBehaviour
 			if(AllLv != CurrectStage || CurrectStageDataInfo == null)
 			{
 				List<MissionData> datalist = ConfigManager.getMe().GetMissionData ;
-				int num = AllLv;
 				int maxNum = datalist.Count;
 				AllLv = AllLv % maxNum ;
 				CurrectStage = AllLv;
@@ -186,19 +185,19 @@ public class DataManager : MonoBehaviour
 		if(TeamListArray != null )
 			return;
 		var curscore = PlayAccount.getMe().GetUserBaseInfo.UserScore;
-		var C = GetTeamInfoList.Count/10;
-		var M = -1;
-		LeagueData tl;
-		for( var i = 0; i < C; i++ )
+		var groupCount = GetTeamInfoList.Count/10;
+		var group = -1;
+		LeagueData groupLast;
+		for( var i = 0; i < groupCount; i++ )
 		{
-			tl = GetTeamInfoList[i* 10 + 9];
-			if(curscore < tl.score )
+			groupLast = GetTeamInfoList[i* 10 + 9];
+			if(curscore < groupLast.score )
 			{
-				M = i;
+				group = i;
 				break;
 			}
 		}
-		if(M == -1 || M == C-1)
+		if(group == -1 || group == groupCount-1)
 		{
 			IncreaseTeamInfo();
 			SetTeamList();
@@ -208,12 +207,12 @@ public class DataManager : MonoBehaviour
 		if(TeamListArray == null)
 		{
 			TeamListArray = new List<LeagueData>();
-			var S = M * 10;
-			LeagueData U;
-			for( var i = S; i < S+ 20; i++ )
+			var start = group * 10;
+			LeagueData team;
+			for( var i = start; i < start+ 20; i++ )
 			{
-				U = GetTeamInfoList[i];
-				TeamListArray.Add(U);
+				team = GetTeamInfoList[i];
+				TeamListArray.Add(team);
 			}
 		}
 	}
@@ -287,7 +286,7 @@ public class DataManager : MonoBehaviour
 		{
 			InitTask();
 		}
-		bool b = false;
+		bool found = false;
 		for( var i = 0 ; i < TaskInfo.Datas.Count ; i++ )
 		{
 			TaskInfoData tinfo = TaskInfo.Datas[i];
@@ -304,12 +303,12 @@ public class DataManager : MonoBehaviour
 				tinfo.TaskNumber = num ;
 				if( _TaskReceive != 0 )
 					tinfo.TaskReceive = _TaskReceive ;
-				b = true;
+				found = true;
 				break ;
 			}
 		}
 		
-		if(b)
+		if(found)
 			PlayAccount.getMe().SaveTaskInfoDataConfig( TaskInfo );
 	}
 	
@@ -322,16 +321,13 @@ public class DataManager : MonoBehaviour
 	{
 		var tskInfo = ConfigManager.getMe().GetTaskData;
 		int tpid = 0;
-		int tid = 2;
 		TaskInfoData ti;
-		TaskInfoData td;
 		int stage = DataManager.getMe().Stage ;
 		int num = 3;
 		
-		TaskInfo = new TaskInfoDataConfig();{};
-		TaskInfo.Datas = new List<TaskInfoData>();{}
+		TaskInfo = new TaskInfoDataConfig();
+		TaskInfo.Datas = new List<TaskInfoData>();
 		
-		List<int> allStatePosRecordArr = new List<int>();
 		for(var i = 0 ; i < num ; i++ )
 		{
 			tpid = i*2 ;
@@ -343,7 +339,7 @@ public class DataManager : MonoBehaviour
 			var title = titleText[0]+tv+titleText[2];
 			
 			var reward = (int)(520 * (10 + i) * 1.0f / 10.0f) ;
-			ti = new TaskInfoData();{}
+			ti = new TaskInfoData();
 			ti.TaskId = tpid ;
 			ti.TaskTitle = title ;
 			ti.TaskArm = tv ;
@@ -351,7 +347,6 @@ public class DataManager : MonoBehaviour
 			ti.TaskReward = reward ;
 			ti.TaskReceive = 0 ;
 			TaskInfo.Datas.Add( ti );
-			tid += 10;
 		}
 	}
 	
