@@ -246,14 +246,8 @@ public class RoleManager : MonoBehaviour
         }
         else//试穿的
         {
-            Animator anim = PlayerSprite3D.GetComponent<Animator>();
-
             //帽子
             int CurHatId = equip_themes.UserHatID;
-            if (CurHatId == 0)
-            {
-                CurHatId = 0;
-            }
             CurHatId = ConfigManager.getMe().GetSkinIconID(CurHatId);
 
             CapManager hat_transform = PlayerSprite3D.GetComponentInChildren<CapManager>();
@@ -318,7 +312,6 @@ public class RoleManager : MonoBehaviour
 
     public void CreateDefendTeammateSprite3D(GameObject point, RoleConfig config)
     {
-        int CurClothColorId = config.skinID;
         GameObject role = PoolManager.GetPrefrabs("role");
         Vector3 vec = point.transform.position;
         role.transform.position = vec;
@@ -330,7 +323,6 @@ public class RoleManager : MonoBehaviour
 
     public void CreateGoalkeeperTeammateSprite3D(GameObject point, RoleConfig config)
     {
-        int CurClothColorId = config.skinID;
         GameObject role = PoolManager.GetPrefrabs("role");
         Vector3 vec = point.transform.position;
         role.transform.position = vec;
@@ -353,7 +345,6 @@ public class RoleManager : MonoBehaviour
 
     public void CreateDefendOpponentSprite3D(GameObject point, RoleConfig config)
     {
-        int CurClothColorId = config.skinID;
         GameObject role = PoolManager.GetPrefrabs("role");
         Vector3 vec = point.transform.position;
         role.transform.position = vec;
@@ -365,7 +356,6 @@ public class RoleManager : MonoBehaviour
 
     public void CreateGoalkeeperOpponentSprite3D(GameObject point, RoleConfig config)
     {
-        int CurClothColorId = config.skinID;
         GameObject role = PoolManager.GetPrefrabs("role");
         Vector3 vec = point.transform.position;
         role.transform.position = vec;

@@ -105,8 +105,7 @@ public class BallController : MonoBehaviour
     private void BallLinearVelocityLimit()
     {
         Vector3 curSpeed = Rigidbody.velocity;
-        Vector3 normVec = new Vector3(0f, 0f, 0f);
-        normVec = Vector3.Normalize(curSpeed);
+        Vector3 normVec = Vector3.Normalize(curSpeed);
         //用方向向量的分量除实际速度的分量，求得速度大小
         float ComputeSpeed = 0f;
         if (normVec.x != 0f)

@@ -574,14 +574,13 @@ public class RoleBase : MonoBehaviour
     /// <returns>返回预判的拦截方向</returns>
     public Vector3 GetPrejudgeMoveDir(GameObject currObject, float currObjectSpeed, GameObject armObject, Vector3 armObjectMoveDir, float armObjectSpeed, float distance)
     {
-        Vector3 tempRation = new Vector3(0f, 0f, 0f);
         Vector3 PassPoint = armObject.transform.position;
         Vector3 currPoint = currObject.transform.position;
         float disTempFloat = Vector3.Distance(currPoint, PassPoint);
         float disTempFloatTime = disTempFloat / currObjectSpeed;
         PassPoint = new Vector3(PassPoint.x + armObjectMoveDir.x * armObjectSpeed * disTempFloatTime, 0f, PassPoint.z + armObjectMoveDir.z * armObjectSpeed * disTempFloatTime);
 
-        tempRation = Vector3.Normalize(PassPoint - currPoint);
+        Vector3 tempRation = Vector3.Normalize(PassPoint - currPoint);
         return tempRation;
     }
 
@@ -905,7 +904,6 @@ public class RoleBase : MonoBehaviour
         }
         TackleState();
         TackleTime = TackleDelay;
-        Vector3 oldPoint = transform.position;
         Vector3 newPoint = transform.position + MoveDir;
         transform.LookAt(newPoint, new Vector3(0f, 1f, 0f));
 
@@ -995,7 +993,6 @@ public class RoleBase : MonoBehaviour
                 }
                 if (tempRoleBase.RoleGroup != RoleGroup)
                 {
-                    Vector3 moveDir = GetMoveDir(transform.position, list[i].transform.position);
                     float tempDistance = Vector3.Distance(transform.position, roleGameObject.transform.position);
                     if (tempDistance < distance)
                     {
@@ -1022,7 +1019,6 @@ public class RoleBase : MonoBehaviour
             return;
         }
 
-        Vector3 oldPoint = transform.position;
         Vector3 newPoint = transform.position + MoveDir;
         transform.LookAt(newPoint, new Vector3(0f, 1f, 0f));
         ShootState();

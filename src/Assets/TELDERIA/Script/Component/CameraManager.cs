@@ -72,9 +72,7 @@ public class CameraManager : MonoBehaviour
 		{
 			if(FollowTarget != null)
 			{
-				Vector3 challenge =new Vector3();
-				challenge = new Vector3(offest.x , offest.y , offest.z);
-				curcamerapos = FollowTarget.transform.position - challenge;
+				curcamerapos = FollowTarget.transform.position - offest;
 				curcamerapos = Vector3.Lerp( m_camera.transform.position , curcamerapos , followrate );
 				m_camera.transform.position = new Vector3( curcamerapos.x , m_camera.transform.position.y , curcamerapos.z );
 			}
@@ -111,7 +109,6 @@ public class CameraManager : MonoBehaviour
 		{
 			CameraMovePointIs = false;
 			
-			Vector3 rot = CameraMovePoint.transform.eulerAngles;
 			if(CameraMoveFun != null)
 			{
 				CameraMoveFun();

@@ -46,8 +46,7 @@ public class UnityToAndroid : MonoBehaviour
         {
             if(action != null)
             {
-                bool bo = true;
-                action(bo);
+                action(true);
             }
             return;
         }
