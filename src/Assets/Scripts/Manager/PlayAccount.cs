@@ -141,8 +141,8 @@ public class PlayAccount : MonoBehaviour
                 {
                     for (int a = 0; a < array.Length; a++)
                     {
-                        int b = int.Parse(array[a]);
-                        m_UserHasRoleInfoDic.Add(b);
+                        int skinId = int.Parse(array[a]);
+                        m_UserHasRoleInfoDic.Add(skinId);
                     }
                 }
             }
@@ -192,9 +192,9 @@ public class PlayAccount : MonoBehaviour
                     int length = array.Length / 2;
                     for (int a = 0; a < length; a++)
                     {
-                        int b = int.Parse(array[a * 2]);
-                        int c = int.Parse(array[a * 2 + 1]);
-                        m_UserRoleAdInfoDic.Add(b, c);
+                        int skinId = int.Parse(array[a * 2]);
+                        int adCount = int.Parse(array[a * 2 + 1]);
+                        m_UserRoleAdInfoDic.Add(skinId, adCount);
                     }
                 }
             }

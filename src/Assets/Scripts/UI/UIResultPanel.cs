@@ -501,29 +501,29 @@ public class UIResultPanel : MonoBehaviour
             {
                 isPlayer = true;
 
-                LeagueData d2 = new LeagueData();
-                d2.name = playerName;
-                d2.score = OldScore;
-                d2.reward = Gold;
-                RankDate.Add(d2);
+                LeagueData playerRow = new LeagueData();
+                playerRow.name = playerName;
+                playerRow.score = OldScore;
+                playerRow.reward = Gold;
+                RankDate.Add(playerRow);
                 UpdateBeforeId = index;
             }
             index += 1;
-            LeagueData d3 = new LeagueData();
-            d3.name = d.name;
-            d3.score = d.score;
-            d3.reward = d.reward;
+            LeagueData teamRow = new LeagueData();
+            teamRow.name = d.name;
+            teamRow.score = d.score;
+            teamRow.reward = d.reward;
 
-            RankDate.Add(d3);
+            RankDate.Add(teamRow);
 
             if (i == 10)//升级分割区
             {
-                LeagueData d4 = new LeagueData();
-                d4.name = "升级区";
-                d4.score = 0;
-                d4.reward = 0;
+                LeagueData promotionRow = new LeagueData();
+                promotionRow.name = "升级区";
+                promotionRow.score = 0;
+                promotionRow.reward = 0;
 
-                RankDate.Add(d4);
+                RankDate.Add(promotionRow);
                 index += 1;
             }
         }
@@ -532,11 +532,11 @@ public class UIResultPanel : MonoBehaviour
         {
             UpdateBeforeId = RankDate.Count;
             UpdateRearID = UpdateBeforeId;
-            LeagueData d2 = new LeagueData();
-            d2.name = playerName;
-            d2.score = OldScore;
-            d2.reward = Gold;
-            RankDate.Add(d2);
+            LeagueData playerRow = new LeagueData();
+            playerRow.name = playerName;
+            playerRow.score = OldScore;
+            playerRow.reward = Gold;
+            RankDate.Add(playerRow);
 
         }
 

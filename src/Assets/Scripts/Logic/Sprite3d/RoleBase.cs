@@ -258,7 +258,7 @@ public class RoleBase : MonoBehaviour
     {
         Ring.SetActive(false);
         //初始化角色  --读取配置文件
-        NpcData houseConfig = ConfigManager.getMe().GetNpcInfoConfig(config.npcId);
+        NpcData npcConfig = ConfigManager.getMe().GetNpcInfoConfig(config.npcId);
         var role = config.skinID;
         var cap = config.HatId;
         //子弹时间的时候速度
@@ -267,11 +267,11 @@ public class RoleBase : MonoBehaviour
         //随着配置文件的改变 速度可能会改变
 
         //球员速度  身体速度不变-慢动作的速度
-        RoleSpeed = (100 + houseConfig.speed) / 100f;
-        RoleAcceleration = RoleAcceleration * (100 + houseConfig.dex) / 100f;
-        Rolepower = (100 + houseConfig.strength) / 100f;
-        Shooting = (100 + houseConfig.shoot) / 100f;
-        RoleBody = houseConfig.body;
+        RoleSpeed = (100 + npcConfig.speed) / 100f;
+        RoleAcceleration = RoleAcceleration * (100 + npcConfig.dex) / 100f;
+        Rolepower = (100 + npcConfig.strength) / 100f;
+        Shooting = (100 + npcConfig.shoot) / 100f;
+        RoleBody = npcConfig.body;
 
         SlowMoveSpeed *= RoleSpeed;
         MediumMoveSpeed = SlowMoveSpeed * BODY_TIME_MEDIUM_RUN_;
@@ -475,13 +475,13 @@ public class RoleBase : MonoBehaviour
     /// <returns></returns>
     protected virtual Vector3 GetMoveDir(Vector3 startPoint, Vector3 armPoint, bool IsIgnoreY = true)
     {
-        Vector3 tempAge = armPoint - startPoint;
+        Vector3 tempDir = armPoint - startPoint;
         if (IsIgnoreY)
         {
-            tempAge.y = 0;
+            tempDir.y = 0;
         }
-        tempAge = Vector3.Normalize(tempAge);
-        return tempAge;
+        tempDir = Vector3.Normalize(tempDir);
+        return tempDir;
     }
 
     protected virtual void MoveAvoiJupe()

@@ -341,10 +341,10 @@ public class UISkinPanel : MonoBehaviour
 
     List<SkinData> GetSkinData(int type)
     {
-        var skom = ConfigManager.getMe().GetSkinData;
+        var allSkinDatas = ConfigManager.getMe().GetSkinData;
         var skinInfo = new List<SkinData>();
         //从玩家数据中获取
-        foreach (var item in skom.Values)
+        foreach (var item in allSkinDatas.Values)
         {
             if (item.skintype == type)
             {
