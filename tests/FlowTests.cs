@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// One test a job (../shared/DESIGN.md), run as a user runs the game: the example program with a
+// One test a use of the game, run as a user runs it: the example program with a
 // command script on standard input and its own PlayerPrefs file.
 public class FlowTests
 {
