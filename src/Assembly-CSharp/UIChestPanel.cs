@@ -142,7 +142,7 @@ public class UIChestPanel : MonoBehaviour
     {
         Dictionary<int, SkinData> skinDatas = ConfigManager.getMe().GetSkinData;
         List<SkinData> list = new List<SkinData> { };
-        List<SkinData> list2 = new List<SkinData> { };
+        List<SkinData> allList = new List<SkinData> { };
         foreach (SkinData values in skinDatas.Values)
         {
             if (values.skintype == _type)
@@ -151,12 +151,12 @@ public class UIChestPanel : MonoBehaviour
                 {
                     list.Add(values);
                 }
-                list2.Add(values);
+                allList.Add(values);
             }
         }
         if (list.Count > 0)
             return list;
-        return list2;
+        return allList;
     }
     /// <summary>
     /// 返回版型icon

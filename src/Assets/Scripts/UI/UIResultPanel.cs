@@ -605,23 +605,23 @@ public class UIResultPanel : MonoBehaviour
     }
     private void UpdateRenderRankBoxList()
     {
-        LeagueData d1 = RankDate[UpdateBeforeId];
-        LeagueData d2 = RankDate[UpdateBeforeId - 1];
+        LeagueData playerRow = RankDate[UpdateBeforeId];
+        LeagueData aboveRow = RankDate[UpdateBeforeId - 1];
 
-        if(d2.name == "升级区")
+        if(aboveRow.name == "升级区")
         {
             UpdateBeforeId = UpdateBeforeId - 1;
-            d2 = RankDate[UpdateBeforeId - 1];
-            RankDate[UpdateBeforeId + 1] = d2;
-            RankDate[UpdateBeforeId - 1] = d1;
+            aboveRow = RankDate[UpdateBeforeId - 1];
+            RankDate[UpdateBeforeId + 1] = aboveRow;
+            RankDate[UpdateBeforeId - 1] = playerRow;
         }
         else
         {
-            RankDate[UpdateBeforeId] = d2;
-            RankDate[UpdateBeforeId - 1] = d1;
+            RankDate[UpdateBeforeId] = aboveRow;
+            RankDate[UpdateBeforeId - 1] = playerRow;
         }
 
-        UpgradReward = d2.reward;
+        UpgradReward = aboveRow.reward;
         UpdateBeforeId = UpdateBeforeId - 1;
         if (UpdateBeforeId == UpdateRearID)
         {

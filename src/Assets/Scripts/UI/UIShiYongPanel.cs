@@ -122,7 +122,7 @@ public class UIShiYongPanel : MonoBehaviour
     {
         Dictionary<int, SkinData> SkinDatas = ConfigManager.getMe().GetSkinData;
         List<SkinData> datas = new List<SkinData>();
-        List<SkinData> datas2 = new List<SkinData>();
+        List<SkinData> allDatas = new List<SkinData>();
         foreach (var item in SkinDatas.Values)
         {
             if(item.skintype == _type)
@@ -131,14 +131,14 @@ public class UIShiYongPanel : MonoBehaviour
                 {
                     datas.Add(item);
                 }
-                datas2.Add(item);
+                allDatas.Add(item);
             }
         }
         if (datas.Count > 0)
         {
             return datas;
         }
-        return datas2;
+        return allDatas;
     }
     private Sprite GetSkinIcon(int id)
     {

@@ -182,11 +182,11 @@ public class BallController : MonoBehaviour
             ContactPoint contact = collision.contacts[0];
             Vector3 PointPos = contact.point;
             Vector3 selfPos = transform.position;
-            Vector3 tempDir1 = new Vector3(selfPos.x - PointPos.x, 0, selfPos.z - PointPos.z);
-            tempDir1 = Vector3.Normalize(tempDir1);
+            Vector3 tempDir = new Vector3(selfPos.x - PointPos.x, 0, selfPos.z - PointPos.z);
+            tempDir = Vector3.Normalize(tempDir);
             Rigidbody.isKinematic = true;
             Rigidbody.isKinematic = false;
-            Rigidbody.velocity = new Vector3(tempDir1.x * moveSpeed / 2, 0f, tempDir1.z * moveSpeed / 2);
+            Rigidbody.velocity = new Vector3(tempDir.x * moveSpeed / 2, 0f, tempDir.z * moveSpeed / 2);
         }
         else if (go.name == "A")
         {

@@ -382,56 +382,56 @@ public class UISkinPanel : MonoBehaviour
 
         if (bo)//预览
         {
-            Color co1;
-            Color co2;
-            ColorUtility.TryParseHtmlString("#00ff24", out co1);
-            ColorUtility.TryParseHtmlString("#ff0036", out co2);
+            Color upColor;
+            Color downColor;
+            ColorUtility.TryParseHtmlString("#00ff24", out upColor);
+            ColorUtility.TryParseHtmlString("#ff0036", out downColor);
             var strengthResult = PreviewStrength - DataManager.Instance.DefaultStrength;
             if (strengthResult < 0)//增加，
             {
                 strengthTextGO.text = "↑ " + Mathf.Abs(strengthResult) + "%";
-                strengthTextGO.color = co1;
+                strengthTextGO.color = upColor;
             }
             else
             {
                 strengthTextGO.text = "↓ " + Mathf.Abs(strengthResult) + "%";
-                strengthTextGO.color = co2;
+                strengthTextGO.color = downColor;
             }
 
             var dexResult = PreviewDex - DataManager.Instance.DefaultDex;
             if (dexResult < 0)//增加，
             {
                 dexTextGO.text = "↑ " + Mathf.Abs(dexResult) + "%";
-                dexTextGO.color = co1;
+                dexTextGO.color = upColor;
             }
             else
             {
                 dexTextGO.text = "↓ " + Mathf.Abs(dexResult) + "%";
-                dexTextGO.color = co2;
+                dexTextGO.color = downColor;
             }
 
             var speedResult = PreviewSpeed - DataManager.Instance.DefaultSpeed;
             if (speedResult < 0)//增加，
             {
                 speedTextGO.text = "↑ " + Mathf.Abs(speedResult) + "%";
-                speedTextGO.color = co1;
+                speedTextGO.color = upColor;
             }
             else
             {
                 speedTextGO.text = "↓ " + Mathf.Abs(speedResult) + "%";
-                speedTextGO.color = co2;
+                speedTextGO.color = downColor;
             }
 
             var shootResult = PreviewShoot - DataManager.Instance.DefaultShoot;
             if (shootResult < 0)//增加，
             {
                 shootTextGO.text = "↑ " + Mathf.Abs(shootResult) + "%";
-                shootTextGO.color = co1;
+                shootTextGO.color = upColor;
             }
             else
             {
                 shootTextGO.text = "↓ " + Mathf.Abs(shootResult) + "%";
-                shootTextGO.color = co2;
+                shootTextGO.color = downColor;
             }
         }
     }
