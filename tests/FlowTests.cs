@@ -249,7 +249,7 @@ public class FlowTests
     [Fact]
     public void DailyTasksPayOnceWhenCompleteAndRefreshByVideo()
     {
-        var day = DateTime.Now.Year + "" + DateTime.Now.Month + DateTime.Now.Day;
+        var day = DateTime.Now.ToString("yyyyMMdd");
         var tasks = ",\"ZQUserTaskTime\":\"" + day + "\",\"ZQDayTask\":\"{\\\"Datas\\\":[" +
             "{\\\"TaskId\\\":0,\\\"TaskTitle\\\":\\\"累计赢3场比赛\\\",\\\"TaskArm\\\":3,\\\"TaskNumber\\\":3,\\\"TaskReward\\\":520,\\\"TaskReceive\\\":0}," +
             "{\\\"TaskId\\\":2,\\\"TaskTitle\\\":\\\"完成3个进球\\\",\\\"TaskArm\\\":3,\\\"TaskNumber\\\":1,\\\"TaskReward\\\":572,\\\"TaskReceive\\\":0}," +
@@ -296,13 +296,13 @@ public class FlowTests
     }
 
     [Fact]
-    public void ProgressOutlivesARunKeyQClearsItKeyAAddsGold()
+    public void ProgressOutlivesARunKeyAAddsGoldKeyQClearsNothingOutsideTheEditor()
     {
         var prefs = Path.GetTempFileName();
         Play(Launch + Kickoff + Score + "key A;click Canvas/UIResultPanel/WinPanel/WinButton", prefs: prefs);
         Assert.Contains("MoneyText: 1100", Play(Launch + "show", prefs: prefs).Out);
         Play(Launch + "key Q", prefs: prefs);
-        Assert.Contains("MoneyText: 0", Play(Launch + "show", prefs: prefs).Out);
+        Assert.Contains("MoneyText: 1100", Play(Launch + "show", prefs: prefs).Out);
     }
 
     [Fact]

@@ -281,11 +281,23 @@ public class RuleTests : GameTest
     {
         var today = DateTime.Now;
         Assert.True(Account.GetUserTaskTime);
-        Assert.Equal("" + today.Year + today.Month + today.Day, PlayerPrefs.GetString("ZQUserTaskTime", ""));
+        Assert.Equal(today.ToString("yyyyMMdd"), PlayerPrefs.GetString("ZQUserTaskTime", ""));
         Assert.True(Account.GetUserTaskTime);
         Assert.False(NewAccount().GetUserTaskTime);
         PlayerPrefs.SetString("ZQUserTaskTime", "19991231");
         Assert.True(NewAccount().GetUserTaskTime);
+    }
+
+    [Fact]
+    public void SkinLookupsGiveNothingForAnIdWithoutArt()
+    {
+        var res = ResourcesManager.getMe();
+        Assert.NotNull(res.GetRoleMaterialDic(0));
+        Assert.Null(res.GetBallMaterialDic(999));
+        Assert.Null(res.GetRoleMaterialDic(999));
+        Assert.Null(res.GetBallIconDic(999));
+        Assert.Null(res.GetHatIconDic(999));
+        Assert.Null(res.GetClothIconDic(999));
     }
 
     [Fact]

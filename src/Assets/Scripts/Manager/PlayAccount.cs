@@ -380,7 +380,7 @@ public class PlayAccount : MonoBehaviour
             int yaer = System.DateTime.Now.Year;
             int mouth = System.DateTime.Now.Month;
             int day = System.DateTime.Now.Day;
-            return yaer + "" + mouth + "" + day + "";
+            return yaer + "" + mouth.ToString("00") + "" + day.ToString("00") + "";
         }
     }
     #endregion
@@ -498,10 +498,12 @@ public class PlayAccount : MonoBehaviour
 
     public void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Q))
         {
             PlayerPrefs.DeleteAll();
             Debug.Log("清理成功");
         }
+#endif
     }
 }

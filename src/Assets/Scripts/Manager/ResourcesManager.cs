@@ -224,6 +224,7 @@ public class ResourcesManager : MonoBehaviour
         if (!BallMaterialDic.ContainsKey(id))
         {
             Debug.Log("没有该皮肤 "+id);
+            return null;
         }
         return BallMaterialDic[id];
     }
@@ -233,6 +234,7 @@ public class ResourcesManager : MonoBehaviour
         if (!RoleMaterialDic.ContainsKey(id))
         {
             Debug.Log("没有该皮肤 " + id);
+            return null;
         }
         return RoleMaterialDic[id];
     }
@@ -246,6 +248,7 @@ public class ResourcesManager : MonoBehaviour
         if (!BallIconDic.ContainsKey(id))
         {
             Debug.Log("没有该皮肤 " + id);
+            return null;
         }
         return BallIconDic[id];
     }
@@ -259,6 +262,7 @@ public class ResourcesManager : MonoBehaviour
         if (!HatIconDic.ContainsKey(id))
         {
             Debug.Log("没有该皮肤 " + id);
+            return null;
         }
         return HatIconDic[id];
     }
@@ -272,6 +276,7 @@ public class ResourcesManager : MonoBehaviour
         if (!ClothIconDic.ContainsKey(id))
         {
             Debug.Log("没有该皮肤 " + id);
+            return null;
         }
         return ClothIconDic[id];
     }
