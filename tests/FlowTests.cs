@@ -138,6 +138,7 @@ public class FlowTests
         Assert.DoesNotContain("WinAdButton", shows[2]);
         Assert.Contains("levelText: 第 1 关\n    MoneyText: 300", shows[3]);
         Assert.Contains("\"UserScore\":3,\"UserLevel\":0,\"UserLevelProgress\":1,\"UserGold\":300", run.Save);
+        Assert.Single(Regex.Matches(run.Log, "play WinAdvance"));
         // From 27 the second win (33) passes into the top ten and pays its coins; the third (36), in the next
         // group's table and still below its top ten, pays none.
         run = Play(Launch + Win + Win + KickoffPastTrial + Score + "wait 3;show", SaveOf(0, 0, 0, score: 27));
@@ -224,6 +225,7 @@ public class FlowTests
         Assert.Contains("Item4\n        skinIcon\n        HaveButton\n          Equip\n", shows[4]);
         Assert.Contains("Item2\n        skinIcon\n        HaveButton\n          Equip\n", shows[4]);
         Assert.Contains("strength: 力量加成:3%\n        text: ↑ 3%", shows[4]);
+        Assert.Contains("speed: 速度加成:0%\n      shoot: 射门加成:0%\n    BackButton", shows[4]);
         Assert.DoesNotContain("UIMainPanel", shows[5]);
         Assert.Contains("UIMainPanel", shows[6]);
         Assert.Contains("\"UserHasRoleInfo\":\"0|21|41|1|3\"", run.Save);

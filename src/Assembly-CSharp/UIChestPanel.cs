@@ -36,6 +36,10 @@ public class UIChestPanel : MonoBehaviour
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
         InitChestPanel();
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     void InitGameFun(object obj = null)
     {
         SetActive(false);

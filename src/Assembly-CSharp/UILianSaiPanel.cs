@@ -29,6 +29,10 @@ public class UILianSaiPanel : MonoBehaviour
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
         InitUILianSaiPanel();
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     void InitGameFun(object obj = null)
     {
         SetActive(false);

@@ -41,6 +41,10 @@ public class UIMainPanel : MonoBehaviour
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
         InitMainButton();
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     void InitGameFun(object obj=null)
     {
         SetActive(true);

@@ -39,6 +39,10 @@ public class UIMatchPanel : MonoBehaviour
         tishiList.Add("小贴士：带球移动松开手指射球");
         tishiList.Add("小贴士：无球移动松开手指滑铲");
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     void InitGameFun(object obj = null)
     {
         SetActive(false);

@@ -491,9 +491,9 @@ public class PlayAccount : MonoBehaviour
     /// </summary>
     public float high_speed = 1.5f;
     /// <summary>
-    /// 失败倒计时状态条
+    /// 失败倒计时状态条 每秒减少
     /// </summary>
-    public float FailBarCountdown = 0.002f;
+    public float FailBarCountdown = 0.06f;
 
 
     public void Update()

@@ -98,6 +98,10 @@ public class UIResultPanel : MonoBehaviour
     {
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     //初始化
     private void InitGameFun(object obj= null)
     {
@@ -448,7 +452,7 @@ public class UIResultPanel : MonoBehaviour
     {
         if(!FailAdBarIsMove) { return; }
         float f = FailAdBar.fillAmount;
-        f -= FailAdBarDelay;
+        f -= FailAdBarDelay * Time.deltaTime;
         if (f < 0) { f = 0; }
 
         FailAdBar.fillAmount = f;
@@ -542,7 +546,6 @@ public class UIResultPanel : MonoBehaviour
 
         for (int i = RankDate.Count - 1; i >= 0; i--)
         {
-            SoundManager.getMe().PlayWinAdvance();
             LeagueData d = RankDate[i];
             if (d.name != "升级区")
             {
@@ -605,6 +608,14 @@ public class UIResultPanel : MonoBehaviour
     }
     private void UpdateRenderRankBoxList()
     {
+        if (UpdateBeforeId == UpdateRearID)
+        {
+            if (IsUpdateTeam)
+            {
+                SoundManager.getMe().PlayGetGoldCoins();
+            }
+            return;
+        }
         LeagueData playerRow = RankDate[UpdateBeforeId];
         LeagueData aboveRow = RankDate[UpdateBeforeId - 1];
 
@@ -634,13 +645,6 @@ public class UIResultPanel : MonoBehaviour
         if(UpdateBeforeId >= UpdateRearID)
         {
             StartCoroutine(DelayIE(0.5f, () => { ShowRankBoxList(); }));
-        }
-        else
-        {
-            if (IsUpdateTeam)
-            {
-                SoundManager.getMe().PlayGetGoldCoins();
-            }
         }
 
     }

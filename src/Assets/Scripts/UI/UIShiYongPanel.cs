@@ -40,6 +40,10 @@ public class UIShiYongPanel : MonoBehaviour
 
         InitShiYong();
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     //初始化
     private void InitGameFun(object obj = null)
     {

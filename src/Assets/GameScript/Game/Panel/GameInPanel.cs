@@ -33,6 +33,11 @@ public class GameInPanel : MonoBehaviour
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
         EventManager.GameOn(GameStatType.EndGame, EndGameFun);
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+        EventManager.GameOff(GameStatType.EndGame, EndGameFun);
+    }
 
     //初始化游戏状态
     private void InitGameFun(object obj = null)

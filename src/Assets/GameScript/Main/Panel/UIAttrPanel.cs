@@ -34,6 +34,10 @@ public class UIAttrPanel : MonoBehaviour
         InitAttrPanel();
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
     //初始化游戏状态
     private void InitGameFun(object obj = null)
     {

@@ -41,6 +41,10 @@ public class UISkinPanel : MonoBehaviour
 
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
 
     void InitGameFun(object obj = null)
     {
@@ -387,6 +391,7 @@ public class UISkinPanel : MonoBehaviour
             ColorUtility.TryParseHtmlString("#00ff24", out upColor);
             ColorUtility.TryParseHtmlString("#ff0036", out downColor);
             var strengthResult = PreviewStrength - DataManager.Instance.DefaultStrength;
+            strengthTextGO.gameObject.SetActive(strengthResult != 0);
             if (strengthResult < 0)//增加，
             {
                 strengthTextGO.text = "↑ " + Mathf.Abs(strengthResult) + "%";
@@ -399,6 +404,7 @@ public class UISkinPanel : MonoBehaviour
             }
 
             var dexResult = PreviewDex - DataManager.Instance.DefaultDex;
+            dexTextGO.gameObject.SetActive(dexResult != 0);
             if (dexResult < 0)//增加，
             {
                 dexTextGO.text = "↑ " + Mathf.Abs(dexResult) + "%";
@@ -411,6 +417,7 @@ public class UISkinPanel : MonoBehaviour
             }
 
             var speedResult = PreviewSpeed - DataManager.Instance.DefaultSpeed;
+            speedTextGO.gameObject.SetActive(speedResult != 0);
             if (speedResult < 0)//增加，
             {
                 speedTextGO.text = "↑ " + Mathf.Abs(speedResult) + "%";
@@ -423,6 +430,7 @@ public class UISkinPanel : MonoBehaviour
             }
 
             var shootResult = PreviewShoot - DataManager.Instance.DefaultShoot;
+            shootTextGO.gameObject.SetActive(shootResult != 0);
             if (shootResult < 0)//增加，
             {
                 shootTextGO.text = "↑ " + Mathf.Abs(shootResult) + "%";

@@ -34,6 +34,10 @@ public class UITaskPanel : MonoBehaviour
 
         EventManager.GameOn(GameStatType.InitGame, InitGameFun);
     }
+    private void OnDestroy()
+    {
+        EventManager.GameOff(GameStatType.InitGame, InitGameFun);
+    }
 
     void InitGameFun(object obj = null)
     {
