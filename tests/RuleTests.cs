@@ -369,7 +369,13 @@ public class RuleTests : GameTest
         EventManager.GameEventOff(type, a);
         EventManager.GameEventOff(type, b);
         EventManager.GameEventRun(type, 3);
-        Assert.Equal(new[] { "a1", "b1", "a1", "b2", "a2" }, got);
+        EventDele once = null;
+        once = o => { got.Add("once" + o); EventManager.GameEventOff(type, once); };
+        EventManager.GameEventOn(type, once);
+        EventManager.GameEventOn(type, b);
+        EventManager.GameEventRun(type, 4);
+        EventManager.GameEventRun(type, 5);
+        Assert.Equal(new[] { "a1", "b1", "a1", "b2", "a2", "once4", "b4", "b5" }, got);
     }
 
     [Fact]

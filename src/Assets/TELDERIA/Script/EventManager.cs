@@ -49,9 +49,10 @@ public partial class EventManager : MonoBehaviour
 			UserInfoEventDeleDic.Add( type , new List<EventDele>() );
 			return;
 		}
-		for (int i = 0; i < UserInfoEventDeleDic[type].Count; i++)
+		EventDele[] deles = UserInfoEventDeleDic[type].ToArray();
+		for (int i = 0; i < deles.Length; i++)
 		{
-			UserInfoEventDeleDic[type][i](obj);
+			deles[i](obj);
 		}
 	}
 }
